@@ -14,19 +14,24 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe int memcmp(void* p0, void* p1, uint p2);
 
+	[DllImport("msvcrt")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe uint strlen(sbyte* p0);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static bool IsLibInitialized();
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe sbyte* GetConfigFile();
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe sbyte* GetLastErrorDescription();
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static short GetLastErrorCode();
 
@@ -44,6 +49,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe sbyte* CopyString(sbyte* p0, sbyte* p1);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static unsafe bool CommitLogMsg(ITLogMsgX* p0);
@@ -52,6 +58,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static unsafe bool CancelLogMsg(ITLogMsgX* p0);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe void InitLogMsg(ITLogMsgX* p0, sbyte* p1, sbyte* p2, int p3, sbyte* p4);
 
@@ -59,16 +66,20 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static unsafe bool IsLogMsgCommitted(ITLogMsgX* p0);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe ITLogMsgX* LogMsgWrite(ITLogMsgX* p0, sbyte* p1);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static bool DeinitializeLib();
 
+	[DllImport("msvcrt", EntryPoint = "malloc")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe void* @new(uint p0);
 
+	[DllImport("msvcrt", EntryPoint = "free")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe void delete(void* p0);
 
@@ -78,6 +89,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe ostream* StreamWrite(ostream* p0, sbyte* p1);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity, SpecialName]
 	public extern static unsafe ITLogMsgX* DestroyLogMsg(ITLogMsgX* p0);
 
@@ -134,6 +146,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity, SpecialName]
 	public extern static unsafe CCStrStream* StrStreamConstruct(CCStrStream* p0, sbyte* p1, int p2);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static unsafe bool QuickLogWithLevel(sbyte* p0, sbyte* p1, sbyte* p2, short p3, sbyte* p4);
@@ -141,6 +154,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe sbyte* TranslateString(sbyte* p0);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static unsafe bool OpenChannel(sbyte* p0);
@@ -209,9 +223,11 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe void StrStreamFill(CCStrStream* p0, sbyte p1, uint p2);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public extern static unsafe sbyte* GetCurrentLogFile(sbyte* p0);
 
+	[DllImport("ITLogLib")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
 	public extern static unsafe bool IsChannelOpen(sbyte* p0);
@@ -232,12 +248,11 @@ internal partial class Module1
 
 	public static unsafe void FreeUnmanagedString(CAutoUnmgdStrNeverNull* c)
 	{
-		// The first 32-bit field of the wrapper holds the HGlobal address as an int; zero means
+		// The first field of the wrapper holds the HGlobal address as a whole pointer; zero means
 		// nothing was allocated, so nothing is freed.
-		int d = *(int*)c;
+		long d = *(long*)c;
 		if (d != 0)
 		{
-			// The pointer is rebuilt from a 32-bit int, so this layout assumes a 32-bit process.
 			IntPtr freehglobal;
 			freehglobal = new IntPtr(d);
 			Marshal.FreeHGlobal(freehglobal);
@@ -284,7 +299,7 @@ internal partial class Module1
 				delete(memory);
 			}
 		}
-		*(int*)((byte*)c + 4) = (int)value;
+		*(long*)((byte*)c + 4) = (long)value;
 		*(int*)c = 0;
 		// Layout of c after this call: offset 4 holds the pointer to the native string (possibly
 		// null) and offset 0 is cleared.
@@ -299,15 +314,54 @@ internal partial class Module1
 		{
 			// After deleting the buffer at offset 0, both the flag and the pointer are zeroed so a
 			// later call sees nothing to free.
-			delete((void*)*(int*)c);
+			delete((void*)*(long*)c);
 			*(int*)((byte*)c + 8) = 0;
-			*(int*)c = 0;
+			*(long*)c = 0;
 		}
+	}
+
+	/// <summary>
+	/// Builds the native string in Memory: a copy of s in a buffer from @new at offset 0, and the
+	/// ownership flag at offset 8 set, so that CxxStringDestroy releases the buffer.
+	/// </summary>
+	public static unsafe std.v* cw(void* Memory, sbyte* s)
+	{
+		uint size = strlen(s) + 1;
+		void* buffer = @new(size);
+		Buffer.MemoryCopy(s, buffer, size, size);
+		*(long*)Memory = (long)buffer;
+		*(int*)((byte*)Memory + 8) = 1;
+		return (std.v*)Memory;
+	}
+
+	/// <summary>
+	/// Returns the characters of the native string that the wrapper c points to, without copying them.
+	/// </summary>
+	public static unsafe sbyte* cu(std.b* c)
+	{
+		return (sbyte*)*(long*)*(long*)((byte*)c + 4);
 	}
 
 	public static branoZo.ITLogLib2.ITOutputLogChannel CreateOutputLogChannel(String LogChannelName)
 	{
 		return new branoZo.ITLogLib2.ITOutputLogChannel(LogChannelName);
+	}
+
+	/// <summary>
+	/// Makes a native log message for the channel ChannelName: @new of sizeof(ITLogMsgX), then
+	/// InitLogMsg. DestroyLogMsg and delete release it.
+	/// </summary>
+	public static unsafe ITLogMsgX* CreateLogMsgX(String Module, String Case, branoZo.ITLogLib2.ITLogLevel LogLevel, String ChannelName)
+	{
+		ITLogMsgX* pLogMsg = (ITLogMsgX*)@new((uint)sizeof(ITLogMsgX));
+		sbyte* pModule = CreateUnmanagedString(Module);
+		sbyte* pCase = CreateUnmanagedString(Case);
+		sbyte* pChannel = CreateUnmanagedString(ChannelName);
+		InitLogMsg(pLogMsg, pModule, pCase, (int)LogLevel, pChannel);
+		Marshal.FreeHGlobal((IntPtr)pModule);
+		Marshal.FreeHGlobal((IntPtr)pCase);
+		Marshal.FreeHGlobal((IntPtr)pChannel);
+		return pLogMsg;
 	}
 
 	/// <summary>

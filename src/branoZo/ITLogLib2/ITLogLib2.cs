@@ -4,6 +4,15 @@ using System.Runtime.InteropServices;
 
 namespace branoZo.ITLogLib2
 {
+	/// <summary>The level of a log entry.</summary>
+	public enum ITLogLevel
+	{
+		LEVEL_ERROR,
+		LEVEL_WARNING,
+		LEVEL_INFO,
+		LEVEL_DEBUG
+	}
+
 	/// <summary>An output channel encapsulates the output target. Apart from
 	/// a simple quick log method, it creates log messages.</summary>
 	public partial class ITOutputLogChannel
@@ -11,12 +20,36 @@ namespace branoZo.ITLogLib2
 		private string m_Name;
 		private unsafe std.b* m_pNameAsCxxString;
 
+		/// <summary>Create the output channel LogChannelName and open it.</summary>
+		public unsafe ITOutputLogChannel(string LogChannelName)
+		{
+			m_Name = LogChannelName;
+			sbyte* pName = Module1.CreateUnmanagedString(LogChannelName);
+			m_pNameAsCxxString = Module1.CxxStringConstruct((std.b*)Module1.@new((uint)sizeof(std.b)), pName);
+			Marshal.FreeHGlobal((IntPtr)pName);
+			Module1.OpenChannel(GetNameAsSzStr());
+		}
+
 		/// <summary>Single step logging done in one method, using the info level.</summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool QuickLog(string Module, string Case, string Text)
 		{
 			// Same as the four-argument overload with the level fixed to LEVEL_INFO.
 			return QuickLog(Module, Case, Text, ITLogLevel.LEVEL_INFO);
+		}
+
+		/// <summary>Single step logging done in one method. This method lets you specify the log level.</summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool QuickLog(string Module, string Case, string Text, ITLogLevel LogLevel)
+		{
+			sbyte* pModule = Module1.CreateUnmanagedString(Module);
+			sbyte* pCase = Module1.CreateUnmanagedString(Case);
+			sbyte* pText = Module1.CreateUnmanagedString(Text);
+			bool bLogged = Module1.QuickLogWithLevel(pModule, pCase, pText, (short)LogLevel, GetNameAsSzStr());
+			Marshal.FreeHGlobal((IntPtr)pModule);
+			Marshal.FreeHGlobal((IntPtr)pCase);
+			Marshal.FreeHGlobal((IntPtr)pText);
+			return bLogged;
 		}
 
 		/// <summary>Create a log message with the info level.</summary>
@@ -62,6 +95,37 @@ namespace branoZo.ITLogLib2
 			// Returns the character data of the native string held in m_pNameAsCxxString, without
 			// copying it, for the native calls that take the channel name.
 			return Module1.cu(m_pNameAsCxxString);
+		}
+	}
+
+	// ----------------------------------------------------------------
+
+	/// <summary>A log message of an output channel: the text written to it is committed to the
+	/// channel's log as one entry.</summary>
+	public class ITLogMsg
+	{
+		private unsafe ITLogMsgX* m_pLogMsgX;
+
+		/// <summary>Create a log message for the output channel ChannelName.</summary>
+		public unsafe ITLogMsg(string Module, string Case, ITLogLevel LogLevel, string ChannelName)
+		{
+			m_pLogMsgX = Module1.CreateLogMsgX(Module, Case, LogLevel, ChannelName);
+		}
+
+		/// <summary>Append text to the message.</summary>
+		public unsafe void Write(string Text)
+		{
+			sbyte* pText = Module1.CreateUnmanagedString(Text);
+			Module1.LogMsgWrite(m_pLogMsgX, pText);
+			Marshal.FreeHGlobal((IntPtr)pText);
+		}
+
+		/// <summary>Write the message to the channel's log as one entry. Returns false when it was
+		/// already committed or the channel isn't open.</summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool Commit()
+		{
+			return Module1.CommitLogMsg(m_pLogMsgX);
 		}
 	}
 
@@ -133,6 +197,58 @@ namespace branoZo.ITLogLib2
 		unsafe protected ITLogMsgX * m_pLogMsgCxx = null;
 		protected bool m_bWaitForWriteLineToOutput = false;
 		protected bool m_bWritingIndent = false;
+
+		/// <summary>Create the listener, named after the output channel LogChannelName, and open
+		/// that channel.</summary>
+		public ITLogTraceListener(string LogChannelName) : base(LogChannelName)
+		{
+			Module1.CreateOutputLogChannel(LogChannelName);
+		}
+
+		/// <summary>Add the message to the pending log message. Unless m_bWaitForWriteLineToOutput
+		/// is set, it is committed as an entry at once.</summary>
+		public override void Write(string message)
+		{
+			AddToLogMsg(message);
+			if (!m_bWaitForWriteLineToOutput && !m_bWritingIndent)
+			{
+				CommitLogMsg();
+			}
+		}
+
+		/// <summary>Add the message to the pending log message and commit it as one entry.</summary>
+		public override void WriteLine(string message)
+		{
+			AddToLogMsg(message);
+			CommitLogMsg();
+			NeedIndent = true;
+		}
+
+		private unsafe void AddToLogMsg(string Text)
+		{
+			// The indent comes back through Write while m_bWritingIndent is set, so it joins the
+			// pending message instead of being committed on its own.
+			if (NeedIndent && !m_bWritingIndent)
+			{
+				m_bWritingIndent = true;
+				WriteIndent();
+				m_bWritingIndent = false;
+			}
+			if (m_pLogMsgCxx == null)
+			{
+				m_pLogMsgCxx = Module1.CreateLogMsgX("Trace", "ITLogTraceListener", ITLogLevel.LEVEL_INFO, Name);
+			}
+			sbyte* pText = Module1.CreateUnmanagedString(Text);
+			Module1.LogMsgWrite(m_pLogMsgCxx, pText);
+			Marshal.FreeHGlobal((IntPtr)pText);
+		}
+
+		private unsafe void CommitLogMsg()
+		{
+			Module1.CommitLogMsg(m_pLogMsgCxx);
+			Module1.delete(Module1.DestroyLogMsg(m_pLogMsgCxx));
+			m_pLogMsgCxx = null;
+		}
 
 		public override void Flush()
 		{}
