@@ -212,7 +212,7 @@ namespace branoZo.ITLogLib2
 			AddToLogMsg(message);
 			if (!m_bWaitForWriteLineToOutput && !m_bWritingIndent)
 			{
-				CommitLogMsg();
+				CommitPendingLogMsg();
 			}
 		}
 
@@ -220,7 +220,7 @@ namespace branoZo.ITLogLib2
 		public override void WriteLine(string message)
 		{
 			AddToLogMsg(message);
-			CommitLogMsg();
+			CommitPendingLogMsg();
 			NeedIndent = true;
 		}
 
@@ -243,7 +243,7 @@ namespace branoZo.ITLogLib2
 			Marshal.FreeHGlobal((IntPtr)pText);
 		}
 
-		private unsafe void CommitLogMsg()
+		private unsafe void CommitPendingLogMsg()
 		{
 			Module1.CommitLogMsg(m_pLogMsgCxx);
 			Module1.delete(Module1.DestroyLogMsg(m_pLogMsgCxx));
