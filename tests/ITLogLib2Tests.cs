@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
-using branoZo.ITLogLib2;
 using Xunit;
 
 namespace branoZo.ITLogLib2.Tests
