@@ -253,9 +253,7 @@ internal partial class Module1
 		long d = *(long*)c;
 		if (d != 0)
 		{
-			IntPtr freehglobal;
-			freehglobal = new IntPtr(d);
-			Marshal.FreeHGlobal(freehglobal);
+			Marshal.FreeHGlobal(new IntPtr(d));
 		}
 	}
 
@@ -375,9 +373,7 @@ internal partial class Module1
 		try
 		{
 			// A null s gives IntPtr.Zero, so the result is also null in that case.
-			IntPtr ansi = Marshal.StringToHGlobalAnsi(s);
-			IntPtr intPtr = ansi;
-			result = (sbyte*)(void*)intPtr;
+			result = (sbyte*)Marshal.StringToHGlobalAnsi(s);
 		}
 		catch (ArgumentException)
 		{

@@ -145,8 +145,7 @@ namespace branoZo.ITLogLib2
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool Deinitialize()
 		{
-			// The bool result is passed through unchanged.
-			return (Module1.DeinitializeLib() == true ? 1 : 0) != 0;
+			return Module1.DeinitializeLib();
 		}
 
 		//--- Properties
