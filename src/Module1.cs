@@ -263,22 +263,22 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	public static unsafe std.b* CxxStringConstruct(std.b* c, sbyte* s)
+	public static unsafe std.string_wrapper* CxxStringConstruct(std.string_wrapper* c, sbyte* s)
 	{
-		// Allocates 16 bytes on the native heap for the string object that cw builds from s; the
+		// Allocates the string object that CxxStringCopy builds from s on the native heap; the
 		// wrapper c only stores a pointer to it.
-		void* memory = @new(16u);
-		// Set only after the constructor call returns, so an exception thrown inside cw leaves it
-		// false and the finally block releases the raw memory.
+		void* memory = @new((uint)sizeof(std.basic_string));
+		// Set only after the constructor call returns, so an exception thrown inside CxxStringCopy
+		// leaves it false and the finally block releases the raw memory.
 		bool constructed = false;
-		std.v* value;
+		std.basic_string* value;
 		try
 		{
 			// A null result from @new is not treated as an error: the wrapper simply ends up
 			// holding a null pointer.
 			if (memory != null)
 			{
-				value = cw(memory, s);
+				value = CxxStringCopy(memory, s);
 			}
 			else
 			{
@@ -290,8 +290,8 @@ internal partial class Module1
 		}
 		finally
 		{
-			// Runs only when cw threw; the exception still propagates after the memory is
-			// released.
+			// Runs only when CxxStringCopy threw; the exception still propagates after the memory
+			// is released.
 			if (!constructed)
 			{
 				delete(memory);
@@ -304,7 +304,7 @@ internal partial class Module1
 		return c;
 	}
 
-	public static unsafe void CxxStringDestroy(std.v* c)
+	public static unsafe void CxxStringDestroy(std.basic_string* c)
 	{
 		// The field at offset 8 acts as an ownership flag; when it is zero the call does nothing,
 		// so destroying twice is harmless.
@@ -322,20 +322,20 @@ internal partial class Module1
 	/// Builds the native string in Memory: a copy of s in a buffer from @new at offset 0, and the
 	/// ownership flag at offset 8 set, so that CxxStringDestroy releases the buffer.
 	/// </summary>
-	public static unsafe std.v* cw(void* Memory, sbyte* s)
+	public static unsafe std.basic_string* CxxStringCopy(void* Memory, sbyte* s)
 	{
 		uint size = strlen(s) + 1;
 		void* buffer = @new(size);
 		Buffer.MemoryCopy(s, buffer, size, size);
 		*(long*)Memory = (long)buffer;
 		*(int*)((byte*)Memory + 8) = 1;
-		return (std.v*)Memory;
+		return (std.basic_string*)Memory;
 	}
 
 	/// <summary>
 	/// Returns the characters of the native string that the wrapper c points to, without copying them.
 	/// </summary>
-	public static unsafe sbyte* cu(std.b* c)
+	public static unsafe sbyte* CxxStringChars(std.string_wrapper* c)
 	{
 		return (sbyte*)*(long*)*(long*)((byte*)c + 4);
 	}

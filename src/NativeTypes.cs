@@ -39,13 +39,13 @@ namespace std
 {
 	/// <summary>The wrapper that holds a pointer to the native string at offset 4.</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 12), NativeCppClass]
-	internal struct b
+	internal struct string_wrapper
 	{
 	}
 
 	/// <summary>The native string: its buffer pointer at offset 0, its ownership flag at 8.</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
-	internal struct v
+	internal struct basic_string
 	{
 	}
 }

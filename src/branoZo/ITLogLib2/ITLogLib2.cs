@@ -18,14 +18,14 @@ namespace branoZo.ITLogLib2
 	public partial class ITOutputLogChannel
 	{
 		private string m_Name;
-		private unsafe std.b* m_pNameAsCxxString;
+		private unsafe std.string_wrapper* m_pNameAsCxxString;
 
 		/// <summary>Create the output channel LogChannelName and open it.</summary>
 		public unsafe ITOutputLogChannel(string LogChannelName)
 		{
 			m_Name = LogChannelName;
 			sbyte* pName = Module1.CreateUnmanagedString(LogChannelName);
-			m_pNameAsCxxString = Module1.CxxStringConstruct((std.b*)Module1.@new((uint)sizeof(std.b)), pName);
+			m_pNameAsCxxString = Module1.CxxStringConstruct((std.string_wrapper*)Module1.@new((uint)sizeof(std.string_wrapper)), pName);
 			Marshal.FreeHGlobal((IntPtr)pName);
 			Module1.OpenChannel(GetNameAsSzStr());
 		}
@@ -94,7 +94,7 @@ namespace branoZo.ITLogLib2
 		{
 			// Returns the character data of the native string held in m_pNameAsCxxString, without
 			// copying it, for the native calls that take the channel name.
-			return Module1.cu(m_pNameAsCxxString);
+			return Module1.CxxStringChars(m_pNameAsCxxString);
 		}
 	}
 
