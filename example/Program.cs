@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using branoZo.ITLogLib2;
 
-/// <summary>Runs every job of the library in a fresh folder and prints the log file's path and lines.</summary>
+/// <summary>Uses every part of the library in a fresh folder and prints the log file's path and lines.</summary>
 class Program
 {
 	static void Main()

@@ -250,10 +250,10 @@ internal partial class Module1
 	{
 		// The first field of the wrapper holds the HGlobal address as a whole pointer; zero means
 		// nothing was allocated, so nothing is freed.
-		long d = *(long*)c;
-		if (d != 0)
+		long hGlobal = *(long*)c;
+		if (hGlobal != 0)
 		{
-			Marshal.FreeHGlobal(new IntPtr(d));
+			Marshal.FreeHGlobal(new IntPtr(hGlobal));
 		}
 	}
 

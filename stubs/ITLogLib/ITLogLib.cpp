@@ -1,5 +1,5 @@
 // Stand-in for the native log library behind Module1's externs, which can't be had: a small
-// working replacement that exports the functions the jobs call. Built with
+// working replacement that exports the functions the managed library calls. Built with
 // g++ -shared -fPIC into libITLogLib.so beside each program that loads it.
 //
 // On the first OpenChannel the library initializes itself and reads the optional ITLogLib.cfg in
